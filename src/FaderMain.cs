@@ -154,7 +154,7 @@ public class FaderMain : MonoBehaviour
     public void StartFaderIn(string scene)
     {
         // This overload leaves Waiting at whatever the last call set.
-        nextScene = SceneManager.GetSceneByName(scene).buildIndex;
+        nextScene = SceneUtility.GetBuildIndexByScenePath(scene);
         Show = ShowState.Show;
     }
 

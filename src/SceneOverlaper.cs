@@ -84,7 +84,7 @@ public class SceneOverlaper : MonoBehaviour
         }
     }
 
-    public static void Overlap(bool state)
+    public static void Overlap(bool state = true)
     {
         if (state)
         {

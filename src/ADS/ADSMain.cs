@@ -129,9 +129,8 @@ namespace ADS
 
             if (!FirstLaunch)
             {
-                // Random.Range with int bounds leaves out the maximum, so the roll succeeds about
-                // once in AdsChance-1 tries. Chances of 2 or less always show.
-                if (UnityEngine.Random.Range(1, AppSettings.SettingsGlobal.Instance.AdsChance) == 1 || AppSettings.SettingsGlobal.Instance.AdsChance <= 2)
+                // The roll succeeds once in AdsChance tries. Chances of 2 or less always show.
+                if (UnityEngine.Random.Range(1, AppSettings.SettingsGlobal.Instance.AdsChance + 1) == 1 || AppSettings.SettingsGlobal.Instance.AdsChance <= 2)
                 {
                     RewardedTypes = RewardedTypesClass.noRewarded;
 

@@ -8,16 +8,10 @@ namespace Characters
     using Characters.Enemy;
     using Characters.Generator;
     using Characters.Generator.Classes;
-    using Characters.PassiveTalents;
     using Characters.Parameters;
-    using Inventory_;
-    using Inventory_.Classes;
     using AchievementsSystem.Classes;
-    using Server.Classes;
     using Server.JsonClasses;
     using Server;
-    using Server.PlayerParameters;
-    using Projectiles.Scripts;
     using GlobalObjects;
 
 
@@ -111,6 +105,7 @@ namespace Characters
                     item.ItemCount = PlayerCharParams.CharParametes.InventroryItemsList[i].ItemCount;
 
                     PlayerCharParams.CharParametes.InventroryItems.Add(PlayerCharParams.CharParametes.InventroryItemsList[i].ID, item);
+                    PlayerCharParams.CharParametes.InvItemsList.Add(item);
                 }
             }
             else

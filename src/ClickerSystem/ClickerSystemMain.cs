@@ -362,7 +362,7 @@ namespace ClickerSystem
                                 achiveType = AchievementsPrefs.AcivementType.Kills;
                                 AchievementsSystem.AchievementsMain.AddAchiveValue(achiveType, 0, 1);
 
-                                EventBehaviorMain.CurrentCharacterState = TimelapseSystem.Bahaviors.EventBehaviorMain.CharacterState.Run;
+                                EventBehaviorMain.CurrentCharacterState = 0;
                             }
                         }
                     }

@@ -12,7 +12,7 @@ namespace Server
     /// </summary>
     public class Request : MonoBehaviour
     {
-        const string Server = "https://api.game-backend.example/api/server/";
+        static string Server => Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "https://api.game-backend.example/api/server/";
 
         public delegate void Delegate(string s);
 

@@ -1,8 +1,6 @@
 using UnityEngine;
 using GlobalObjects;
 using Characters.Actions;
-using Projectiles.Scripts;
-using Inventory_;
 
 namespace Characters.Enemy
 {

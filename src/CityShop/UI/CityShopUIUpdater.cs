@@ -126,8 +126,9 @@ namespace CityShop.UI
 
             item.ItemName.text = TranslationEngine.Instance.Trans[ItemSrc.Localaise_Name];
 
-            // Prices above the player's coins are wrapped in a rich-text red colour tag.
-            if (ItemCost > CharactersStorage.Instance.PlayerCharParams.CharParametes.Coins)
+            // Prices above the player's coins (kept in hundredths) are wrapped in a rich-text red
+            // colour tag.
+            if (ItemCost > CharactersStorage.Instance.PlayerCharParams.CharParametes.Coins / 100)
             {
                 item.Counter.text = $"<color=red>{ItemCost.ToString()}</color>";
             }

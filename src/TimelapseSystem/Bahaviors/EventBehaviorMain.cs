@@ -60,7 +60,8 @@ namespace TimelapseSystem.Bahaviors
         /// </summary>
         private static PlayerCharacterAnimatorEvents PlayerAnimatorEvents = null;
         /// <summary>
-        /// Cleared only after an enemy dies, so the next fight picks up the new target's animator.
+        /// Cleared after an enemy dies and when an encounter starts, so the next fight picks up the new
+        /// target's animator even after an escape or a clicker kill.
         /// </summary>
         private static PlayerCharacterAnimatorEvents EnemyAnimatorEvents = null;
         /// <summary>
@@ -364,6 +365,7 @@ namespace TimelapseSystem.Bahaviors
                             PlayerAnimatorEvents.Run(0);
                             // The enemy always strikes first in a new encounter.
                             TicTac = false;
+                            EnemyAnimatorEvents = null;
                             return 1;
                         }
                     }

@@ -104,9 +104,9 @@ namespace UI.Options
             // The toggles mirror the saved settings before the panel shows.
             Music.isOn = LocalOptions.LocalOptionsMain.LocalSettings.MusicToggle;
             Sound.isOn = LocalOptions.LocalOptionsMain.LocalSettings.SoundToggle;
-            Notifi.isOn = LocalOptions.LocalOptionsMain.LocalSettings.NotificationsToggle;
-            NotifiVibration.isOn = LocalOptions.LocalOptionsMain.LocalSettings.NotificationsVibration;
-            NotifiSound.isOn = LocalOptions.LocalOptionsMain.LocalSettings.NotificationsSound;
+            Notifi.SetIsOnWithoutNotify(LocalOptions.LocalOptionsMain.LocalSettings.NotificationsToggle);
+            NotifiVibration.SetIsOnWithoutNotify(LocalOptions.LocalOptionsMain.LocalSettings.NotificationsVibration);
+            NotifiSound.SetIsOnWithoutNotify(LocalOptions.LocalOptionsMain.LocalSettings.NotificationsSound);
 
             // Open Shop button only in regions
             if (SceneManager.GetActiveScene().buildIndex < 2)

@@ -1,0 +1,7 @@
+namespace ChatSystem
+{
+    public class ChatSystemMain
+    {
+        public static int UnreadMessages = 0;
+    }
+}
