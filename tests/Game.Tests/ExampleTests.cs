@@ -53,13 +53,12 @@ namespace Game.Tests
             Assert.True(Until(() => Scene == 2));
             Assert.Contains(server.Store.Accounts, a => a.Character_Name == "Hero" && a.Character_Gender == "Female");
 
-            // The road, with the hero already on his way: the tutorial's step, then walking and an enemy.
+            // The road: the tutorial's step, then walking out of the first city and an enemy.
             Engine.LoadScene(3);
             Run("wait 0.5");
             Run("tap TutorialNext");
-            CharactersStorage.Instance.PlayerCharParams.CharParametes.DistanceFromStart = 100;
             Assert.True(Events(() => EnemyMain.EnemyActiveObjectsPool.Count > 0));
-            Assert.True(CharactersStorage.Instance.PlayerCharParams.CharParametes.DistanceFromStart > 100);
+            Assert.True(CharactersStorage.Instance.PlayerCharParams.CharParametes.DistanceFromStart > 0);
             Assert.Contains("EnemyName:", Run("screen"));
             int health = CharactersStorage.Instance.PlayerCharParams.CharParametes.Health;
             Run("tap Plane");

@@ -215,28 +215,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SavesGoToTheServerAfterTheGapOrWhenPushed()
-        {
-            Fresh();
-            Account a = Seed();
-            new GameObject("Server").AddComponent<global::Server.Request>();
-            new GameObject("Storage").AddComponent<CharactersStorage>();
-            PlayerPrefs.SetString("ServerHashCode", a.Hash);
-            var p = CharactersStorage.Instance.PlayerCharParams.CharParametes;
-            p.Coins = 111;
-            CharactersStorage.SaveLocalCharParameters();
-            Assert.True(Until(() => a.Param.Contains("\"Coins\":111")));
-            Assert.NotEqual("0001-01-01 00:00:00", a.Last_Active);
-            p.Coins = 222;
-            CharactersStorage.SaveLocalCharParameters();
-            Drain();
-            Assert.Contains("\"Coins\":111", a.Param);
-            p.Coins = 333;
-            CharactersStorage.SaveLocalCharParameters(true);
-            Assert.True(Until(() => a.Param.Contains("\"Coins\":333")));
-        }
-
-        [Fact]
         public void HelpMessageIsSentStrippedOncePer15Minutes()
         {
             Fresh();

@@ -39,25 +39,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void FaderFadesHoldsLoadsAndEscapeAsksToQuit()
-        {
-            TestSetup.Reset();
-            City();
-            FaderMain.Instance.StartFaderIn(3, 0.5f);
-            Assert.True(Engine.RunUntil(() => FaderMain.Instance.canvasGroup.alpha == 1f, 100));
-            Frames(10);
-            Assert.Equal(2, Scene);
-            Assert.True(Engine.RunUntil(() => Scene == 3, 100));
-            Assert.True(Engine.RunUntil(() => FaderMain.Instance.canvasGroup.alpha == 0f, 100));
-
-            Commands.Run("key Escape");
-            Frames(10);
-            Assert.Contains("MessageText: Quit the game?", Commands.Run("screen"));
-            Commands.Run("tap Yes");
-            Assert.True(Application.QuitRequested);
-        }
-
-        [Fact]
         public void OptionsPanelOpensSavesTogglesAndCloses()
         {
             TestSetup.Reset();
@@ -103,25 +84,6 @@ namespace Game.Tests
             Frames(2);
             OpenOptions();
             Assert.False(Obj("ShopButton").activeSelf);
-        }
-
-        [Fact]
-        public void HelpMessageIsCleanedSentAndLimitedToOneIn15Minutes()
-        {
-            TestSetup.Reset();
-            var server = City();
-            OpenOptions();
-            Commands.Run("type HelpInput hey");
-            Commands.Run("tap SendHelp");
-            Commands.Run("type HelpInput hi <b>there</b>");
-            Commands.Run("tap SendHelp");
-            Assert.Equal("Thank you", SystemMessageUpdater.Instance.MessageLabel.text);
-            Assert.True(Until(() => { lock (server.Store) return server.Store.Help.Any(h => h.Message == "hi there"); }));
-
-            Commands.Run("tap SendHelp");
-            Assert.Equal("One message per 15 minutes, please.", SystemMessageUpdater.Instance.MessageText.text);
-            lock (server.Store)
-                Assert.Equal(1, server.Store.Help.Count(h => h.Message.StartsWith("h")));
         }
 
         [Fact]

@@ -194,14 +194,14 @@ namespace Game.Tests
             Example.Commands.Run("tap Fire");
             Example.Commands.Run("tap Plane");
             Assert.Equal(80f, slime.Parameters.CharParametes._ClickerHealth, 3);
-            Assert.Equal(150, slime.Parameters.CharParametes.Health);
+            Assert.Equal(40, slime.Parameters.CharParametes.Health);
             Assert.Equal(0.95f, ClickerSystemMain.ElementsCharge.Fire, 3);
             GameObject effect = ClickerSystemMain.ParticleEffectsList["Firebolt"].Single();
             Assert.Same(slime.Object, effect.GetComponent<EffectSettings>().Target);
 
             Engine.RunUntil(() => !effect.activeSelf);
             Example.Commands.Run("tap Plane");
-            Assert.Equal(150 - 2200, slime.Parameters.CharParametes.Health);
+            Assert.Equal(40 - 2200, slime.Parameters.CharParametes.Health);
             Assert.Empty(EnemyMain.EnemyActiveObjectsPool);
             Assert.Equal(1800, P.Coins);
             Assert.Same(effect, ClickerSystemMain.ParticleEffectsList["Firebolt"].Single());

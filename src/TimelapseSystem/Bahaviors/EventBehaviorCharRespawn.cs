@@ -48,6 +48,7 @@ namespace TimelapseSystem.Bahaviors
 
             Characters.CharactersStorage.Instance.PlayerCharParams.CharParametes.DistanceFromStart = AppSettings.SettingsGlobal.Instance.CitiesDictionary[CityID].DistanceFromStart;
             Characters.CharactersStorage.Instance.PlayerCharParams.CharParametes.WalkingDirection = 1;
+            Characters.CharactersStorage.Instance.PlayerCharParams.CharParametes.Health = Characters.Calculations.MaxHealth.Calculate(Characters.CharactersStorage.Instance.PlayerCharParams);
 
             if (!IsArena)
                 FaderMain.Instance.StartFaderIn(2);

@@ -214,7 +214,7 @@ namespace TimelapseSystem.Bahaviors
                 // whether a city was passed during the tick.
                 int CurrentCityDistance = CharactersStorage.Instance.PlayerCharParams.CharParametes.DistanceFromStart;
                 int TargetCityDistance = 0;
-                if(CharactersStorage.Instance.PlayerCharParams.CharParametes.DistanceFromStart > 0)//Начало пути - город меньше отходить не может
+                if(CharactersStorage.Instance.PlayerCharParams.CharParametes.DistanceFromStart >= 0)//Начало пути - город меньше отходить не может
                 {
                     // Finds the city the hero is heading to, skipping cities with IsAvailable of
                     // 0. Going forward (direction 1), this is the first available city at or
@@ -251,8 +251,8 @@ namespace TimelapseSystem.Bahaviors
                 }
                 else
                 {
-                    // At the start city, the hero turns forward, a fade starts, and the tick ends
-                    // without moving.
+                    // Behind the start city, the hero is put back on it, turns forward, a fade
+                    // starts, and the tick ends without moving.
                     CharactersStorage.Instance.PlayerCharParams.CharParametes.DistanceFromStart = 0;
                     CharactersStorage.Instance.PlayerCharParams.CharParametes.WalkingDirection = 1;
                     FaderMain.Instance.StartFaderIn(2);
