@@ -165,9 +165,9 @@ public class FaderMain : MonoBehaviour
             var async = SceneManager.LoadSceneAsync(nextScene);
             while (!async.isDone)
             {
-                // percents takes async.progress only while it is at most 65.
+                // percents takes async.progress, as a percentage, only while it is at most 65.
                 if(percents<=65){
-                    percents = async.progress;
+                    percents = async.progress * 100;
                 }
                 yield return null;
             }

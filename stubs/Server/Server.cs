@@ -81,7 +81,7 @@ namespace GameServer
                 try { c = listener.GetContext(); }
                 catch (Exception) { return; }
                 try { Handle(c); }
-                catch (Exception e) { Console.Error.WriteLine(e); c.Response.StatusCode = 500; c.Response.Close(); }
+                catch (Exception e) { Console.Error.WriteLine(e); c.Response.Abort(); }
             }
         }
 

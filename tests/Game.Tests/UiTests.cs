@@ -9,16 +9,14 @@ using SystemMessage;
 using UI;
 using UI.Options;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 using static Game.Tests.SettingsTests;
 
 namespace Game.Tests
 {
-    /// <summary>Fader, options, review, tip, top counters, chat badge and messages (issue 3).</summary>
+    /// <summary>Options, review, tip, top counters, chat badge and messages (issue 3).</summary>
     public class UiTests
     {
-        static int Scene => SceneManager.GetActiveScene().buildIndex;
 
         /// <summary>The city (2) of a device whose language is chosen, its fader faded out.</summary>
         static GameServer.Server City()
