@@ -16,8 +16,8 @@ namespace BattleSystem
 
         /// <summary>
         /// One strike. The miss chance grows with the target's share of both Dexterities (equal
-        /// Dexterity misses 10 in 100, at most 20); a hit deals 10 per Strength point plus up to
-        /// 5 per Luck point, taken from the target's Health.
+        /// Dexterity misses 10 in 100, at most 20); a hit deals 100 per Strength point plus up to
+        /// 50 per Luck point, taken from the target's Health.
         /// </summary>
         public static DamageInfoClass Punch(ParametersClass Attacker, ParametersClass Target)
         {
@@ -28,7 +28,7 @@ namespace BattleSystem
             int MissChance = 20 * T.Dexterity / Mathf.Max(1, A.Dexterity + T.Dexterity);
             if (Random.Range(0, 100) >= MissChance)
             {
-                Info.Damage = 10 * A.Strength + Random.Range(0, 5 * A.Luck + 1);
+                Info.Damage = 100 * A.Strength + Random.Range(0, 50 * A.Luck + 1);
                 T.Health -= Info.Damage;
             }
 

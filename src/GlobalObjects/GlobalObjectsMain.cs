@@ -5,7 +5,8 @@ namespace GlobalObjects
 {
     /// <summary>
     /// The start object of the first scene, kept across scenes (the first instance wins): starts
-    /// the ads and the music, and offers an interstitial on each scene load.
+    /// the ads and the music; on each scene load it empties the enemy pools and offers an
+    /// interstitial.
     /// </summary>
     public class GlobalObjectsMain : MonoBehaviour
     {
@@ -34,6 +35,8 @@ namespace GlobalObjects
 
         void OnSceneLoaded(Scene scene, LoadSceneMode mode)
         {
+            // The enemies of the scene left behind are gone with it.
+            Characters.Enemy.EnemyMain.ClearAllEnemyLists();
             ADS.ADSMain.ShowNoRewardAd();
         }
 

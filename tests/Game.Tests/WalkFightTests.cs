@@ -69,6 +69,20 @@ namespace Game.Tests
         static void Past(string timer) => typeof(EventBehaviorMain).GetField(timer, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, DateTime.UtcNow.AddSeconds(-10));
 
         [Fact]
+        public void LeavingTheSceneMidFightEmptiesThePoolsAndTheHeroWalksOn()
+        {
+            Enter(3);
+            Meet(1);
+            Assert.Equal(1, EventBehaviorMain.CurrentCharacterState);
+            Engine.LoadScene(2);
+            Assert.Empty(EnemyMain.EnemyActiveObjectsPool);
+            Tick();
+            Assert.Equal(0, EventBehaviorMain.CurrentCharacterState);
+            Tick();
+            Assert.Equal(120, P.DistanceFromStart);
+        }
+
+        [Fact]
         public void WalkEventsMoveTheHeroAndReachingACityFadesToIt()
         {
             Enter(3, 285);
@@ -194,14 +208,14 @@ namespace Game.Tests
             Example.Commands.Run("tap Fire");
             Example.Commands.Run("tap Plane");
             Assert.Equal(80f, slime.Parameters.CharParametes._ClickerHealth, 3);
-            Assert.Equal(40, slime.Parameters.CharParametes.Health);
+            Assert.Equal(800, slime.Parameters.CharParametes.Health);
             Assert.Equal(0.95f, ClickerSystemMain.ElementsCharge.Fire, 3);
             GameObject effect = ClickerSystemMain.ParticleEffectsList["Firebolt"].Single();
             Assert.Same(slime.Object, effect.GetComponent<EffectSettings>().Target);
 
             Engine.RunUntil(() => !effect.activeSelf);
             Example.Commands.Run("tap Plane");
-            Assert.Equal(40 - 2200, slime.Parameters.CharParametes.Health);
+            Assert.Equal(800 - 2200, slime.Parameters.CharParametes.Health);
             Assert.Empty(EnemyMain.EnemyActiveObjectsPool);
             Assert.Equal(1800, P.Coins);
             Assert.Same(effect, ClickerSystemMain.ParticleEffectsList["Firebolt"].Single());
@@ -228,7 +242,7 @@ namespace Game.Tests
             Past("StartArenaTimer");
             Tick(true);
             var opponent = EnemyMain.EnemyActiveObjectsPool["FemalePlayer"].Single();
-            Assert.Equal(100, opponent.Parameters.CharParametes.Health);
+            Assert.Equal(2000, opponent.Parameters.CharParametes.Health);
             Assert.Equal("Rival", UI.EnemyInfo.EnemyInfoUI.Instance.NameText.text);
             Assert.Empty(JsonUtility.FromJson<ArenaClass>(PlayerPrefsLoader.GetString("Arena_Info")).OpponentsForFight);
             Assert.NotSame(opponent.Object, CharactersStorage.Instance.LocalPlayerObject);

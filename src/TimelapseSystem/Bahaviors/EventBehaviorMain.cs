@@ -744,6 +744,7 @@ namespace TimelapseSystem.Bahaviors
             else if (EnemyMain.EnemyActiveObjectsPool.Count == 0)
             {
                 Debug.Log("No Enemy In Pool For Fight");
+                return 0;
             }
 
             if (PlayerAnimatorEvents == null)
