@@ -47,9 +47,20 @@ namespace Example
             if (index > 0)
                 Add<CharactersStorage>("CharactersStorage");
             Add<TimelapseFocusApp>("FocusApp");
+            var te = Add<TranslationEngine>("TranslationEngine");
             C = Add<RectTransform>("Canvas");
             ((RectTransform)C).sizeDelta = new Vector2(1080, 1920);
             content();
+            // Every scene's options open the language dialog (OptionsUI.OpenLangDialog).
+            var lg = Group("LangDialog", C, 0f);
+            var ls = lg.gameObject.AddComponent<LangSelector>();
+            ls.Canvas = lg;
+            ls.TEngine = te;
+            foreach (string file in Directory.GetFiles(Path.Combine(Engine.ResourcesPath, "Lang"), "*.json"))
+            {
+                string code = Path.GetFileNameWithoutExtension(file);
+                Btn(code, lg.transform, () => ls.SelectLang(code));
+            }
             Message();
             var fg = Group("Fader", C, 1f);
             var f = fg.gameObject.AddComponent<FaderMain>();
@@ -67,7 +78,6 @@ namespace Example
             var gs = Add<GeneratorSettings>("GeneratorSettings");
             foreach (string g in new[] { "Male", "Female" })
                 gs.Settings.Add(new GeneratorSettings.SettingsClass { Name = g, Skins = Names(3), Hairs = Names(3), Armour = Names(3), Weapon = Names(5) });
-            var te = Add<TranslationEngine>("TranslationEngine");
 
             var cc = Add<CreateCharacterScript>("CreateCharacter", C);
             cc.CharacterName = Add<InputField>("Name", cc.transform);
@@ -80,16 +90,6 @@ namespace Example
             Btn("Back", cc.transform, () => cc.CharacterSpriteSelect(0));
             Btn("Create", cc.transform, () => { cc.UIAudio("Click"); cc.CreateCharacter(); });
             Options(false);
-
-            var lg = Group("LangDialog", C, 0f);
-            var ls = lg.gameObject.AddComponent<LangSelector>();
-            ls.Canvas = lg;
-            ls.TEngine = te;
-            foreach (string file in Directory.GetFiles(Path.Combine(Engine.ResourcesPath, "Lang"), "*.json"))
-            {
-                string code = Path.GetFileNameWithoutExtension(file);
-                Btn(code, lg.transform, () => ls.SelectLang(code));
-            }
         }
 
         /// <summary>City (2) and road (3): the hero walks and fights on his own; the city adds its shop and ways out.</summary>
@@ -140,7 +140,7 @@ namespace Example
             ai.RewardImage = Add<Image>("GoalReward", ai.transform);
             Persist(Add<Button>("Claim", ai.transform), ai, "ReceiveReward");
             au.ItemPrefab = ai;
-            Btn("OpenAchievements", C, () => au.OpenAchievements());
+            Btn("OpenAchievements", C, () => au.OpenAchievements(!city)); // the road (3) opens it only when forced
 
             var gt = Group("GoalsTimers", C, 0f);
             var gu = gt.gameObject.AddComponent<AchievementsGoalsTimers>();
@@ -208,6 +208,8 @@ namespace Example
             fe.CostText = Txt("FloorCost", fe.transform);
             Persist(fe.gameObject.AddComponent<Button>(), fe, "ClickElement");
             fs.PrefabElement = fe.gameObject;
+            fs.gameObject.SetActive(false); // opened once the tower is up, so its prices have the element totals
+            Btn("OpenFloorsShop", C, () => fs.gameObject.SetActive(true));
 
             var dg = Group("FloorInfo", C, 0f);
             var d = dg.gameObject.AddComponent<TowerDescriptionUI>();

@@ -5,8 +5,8 @@ namespace Audio
 {
     /// <summary>
     /// Sounds, interface sounds and music from Resources/Sounds, each on its own source of one
-    /// object kept across scenes. Sounds play only while SoundToggle is on, music while MusicToggle
-    /// is on.
+    /// object kept across scenes; sounds overlap, the music loops. Sounds play only while
+    /// SoundToggle is on, music while MusicToggle is on.
     /// </summary>
     public class AudioMain : MonoBehaviour
     {
@@ -22,6 +22,7 @@ namespace Audio
             SoundSource = gameObject.AddComponent<AudioSource>();
             UISource = gameObject.AddComponent<AudioSource>();
             MusicSource = gameObject.AddComponent<AudioSource>();
+            MusicSource.loop = true;
         }
 
         private static AudioMain Get()
@@ -46,7 +47,7 @@ namespace Audio
         {
             if (LocalOptionsMain.LocalSettings.SoundToggle)
             {
-                Play(Get().SoundSource, "Sounds/" + Sound);
+                Get().SoundSource.PlayOneShot(ResourcesLoader.Loader.Load("Sounds/" + Sound, typeof(AudioClip)) as AudioClip);
             }
         }
 
@@ -54,7 +55,7 @@ namespace Audio
         {
             if (LocalOptionsMain.LocalSettings.SoundToggle)
             {
-                Play(Get().UISource, "Sounds/UI/" + Sound);
+                Get().UISource.PlayOneShot(ResourcesLoader.Loader.Load("Sounds/UI/" + Sound, typeof(AudioClip)) as AudioClip);
             }
         }
 

@@ -297,8 +297,9 @@ namespace ClickerSystem
                 EnemyInfo.Parameters.CharParametes.Health -= PermanentDamage;
                 EnemyInfo.Parameters.CharParametes._ClickerHealth = EnemyInfo.Parameters.CharParametes.ClickerHealth;
 
-                // Kill handling is skipped in build scene 6, and the enemy stays in the pools.
-                if (SceneManager.GetActiveScene().buildIndex != 6)
+                // Kill handling is skipped in build scene 6, and the enemy stays in the pools; in
+                // the arena (5) the fight's next tick finishes the opponent and counts the win.
+                if (SceneManager.GetActiveScene().buildIndex != 6 && SceneManager.GetActiveScene().buildIndex != 5)
                 {
                     if (EnemyInfo.Parameters.CharParametes.Health <= 0)
                     {

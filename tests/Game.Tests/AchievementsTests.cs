@@ -49,6 +49,7 @@ namespace Game.Tests
             Assert.Equal(Goals.Count(a => a.Type != T.TowerHeight && (a.Tmp || a.Type != T.ArenaWins)), rows.Count);
             Assert.True(AchievementsMain.UI.ContentObject.GetChild(0).GetComponent<AchievementsItem>().Achivement.Tmp);
             Assert.StartsWith("New goals in 3 hours : 59 minutes", AchievementsMain.UI.NewGoalsTimer.text);
+            Assert.Equal("0/5", rows.Single(r => r.Achivement == Goal(T.Distance)).FillBarText.text); // a new hero's first step
 
             var kills = rows.Single(r => r.Achivement == Goal(T.Kills));
             Assert.Equal("Get reward", kills.FillBarText.text);

@@ -57,6 +57,8 @@ namespace Game.Tests
             Engine.LoadScene(3);
             Run("wait 0.5");
             Run("tap TutorialNext");
+            Run("tap OpenAchievements");
+            Assert.NotEmpty(AchievementsSystem.AchievementsMain.UI.ItemElementsPool);
             Assert.True(Events(() => EnemyMain.EnemyActiveObjectsPool.Count > 0));
             Assert.True(CharactersStorage.Instance.PlayerCharParams.CharParametes.DistanceFromStart > 0);
             Assert.Contains("EnemyName:", Run("screen"));

@@ -57,6 +57,22 @@ namespace Game.Tests
             Assert.Equal("ru", TranslationEngine.Instance.Language);
         }
 
+        /// <summary>The options of any scene, not only the start screen's, open the dialog.</summary>
+        [Fact]
+        public void CityOptionsOpenTheLanguageDialog()
+        {
+            TestSetup.Reset();
+            TestSetup.StartServer();
+            PlayerPrefsLoader.SetString("SelectedLang", "en");
+            Engine.LoadScene(2);
+            Commands.Run("tap Options");
+            Assert.True(Engine.RunUntil(() => Commands.Visible(Obj("LangButton")), 100));
+            Commands.Run("tap LangButton");
+            Assert.Equal(1f, Obj("LangDialog").GetComponent<CanvasGroup>().alpha);
+            Commands.Run("tap ru");
+            Assert.Equal("ru", TranslationEngine.Instance.Language);
+        }
+
         [Fact]
         public void UnknownLanguageFallsBackToEnglish()
         {
@@ -166,7 +182,7 @@ namespace Game.Tests
             AudioMain.PlaySound("Stroke1");
             AudioMain.PlayMusic();
             Assert.Equal("Sounds/Stroke1", AudioMain.Instance.SoundSource.PlayedClips.Single().name);
-            Assert.True(AudioMain.Instance.MusicSource.isPlaying);
+            Assert.True(AudioMain.Instance.MusicSource.isPlaying && AudioMain.Instance.MusicSource.loop);
 
             LocalOptionsMain.LocalSettings.SoundToggle = false;
             new GameObject("Tower").AddComponent<TowerSceneScript>().SoundAudio("BuildFireSound");

@@ -23,9 +23,8 @@ namespace Game.Tests
             Assert.Equal("5", tower.ThunderCounter.text);
             Assert.Equal("-1", tower.FireCounter.text);
             Assert.Single(Enumerable.Range(0, tower.TowerFloorsContent.childCount), i => tower.TowerFloorsContent.GetChild(i).name == "Floor_Thunder(Clone)");
-            TowerFloorsShopUI.Instance.gameObject.SetActive(false); // the shop opens after the tower has loaded
-            TowerFloorsShopUI.Instance.gameObject.SetActive(true);
-            Engine.Frame();
+            Assert.Null(TowerFloorsShopUI.Instance); // the shop is closed while the tower loads
+            Example.Commands.Run("tap OpenFloorsShop");
             Assert.Equal(new[] { "3", "2", "3" }, new[] { Price(1), Price(2), Price(3) });
 
             Object.FindObjectsOfType<TowerFloorsShopUIElement>().Single(e => e.IDElement == 1).ClickElement();

@@ -219,6 +219,8 @@ namespace Game.Tests
             Assert.Empty(EnemyMain.EnemyActiveObjectsPool);
             Assert.Equal(1800, P.Coins);
             Assert.Same(effect, ClickerSystemMain.ParticleEffectsList["Firebolt"].Single());
+            Engine.Frame();
+            Assert.False(UI.EnemyInfo.EnemyInfoUI.Instance.gameObject.activeSelf);
 
             var wolf = Meet(2);
             ClickerSystemMain.ElementsCharge.Fire = 0.5f;
@@ -261,6 +263,24 @@ namespace Game.Tests
             Assert.Equal(0, EventBehaviorMain.CurrentCharacterState);
             Assert.True(Engine.RunUntil(() => WinnerLabel.Instance == null || !WinnerLabel.Instance.gameObject.activeSelf));
             Assert.Equal(5, Scene);
+        }
+
+        [Fact]
+        public void ASpellThatEmptiesAnArenaOpponentLeavesTheWinToTheFight()
+        {
+            var rival = new ArenaClass.OpponentClass { Name = "Rival", Recipe = "{\"Gender\":0,\"SkinType\":1}", Params = "{\"Stamina\":2}" };
+            Enter(5, 300, () => PlayerPrefsLoader.SetString("Arena_Info", JsonUtility.ToJson(new ArenaClass { OpponentsForFight = { rival } })));
+            Tick(true);
+            Past("StartArenaTimer");
+            Tick(true);
+            var opponent = EnemyMain.EnemyActiveObjectsPool["MalePlayer"].Single();
+            opponent.Parameters.CharParametes._ClickerHealth = 50;
+            Example.Commands.Run("tap Plane");
+            Assert.True(opponent.Parameters.CharParametes.Health <= 0);
+
+            Tick(true);
+            Assert.Equal(3, EventBehaviorMain.CurrentCharacterState);
+            Assert.Equal(1, JsonUtility.FromJson<ArenaClass>(PlayerPrefsLoader.GetString("Arena_Info")).Wins);
         }
 
         [Fact]

@@ -281,7 +281,7 @@ public class AchievementsUpdater : MonoBehaviour {
         
         if(!Achivement.Tmp) {
             for(int ia = 0;ia<AchievementsMain.DistanceAchives.Count;ia++) {
-                if(Achivement.Value < AchievementsMain.DistanceAchives[ia] && Achivement.Value > OldAM) {
+                if(Achivement.Value < AchievementsMain.DistanceAchives[ia] && Achivement.Value >= OldAM) {
                     NewAM = (int)AchievementsMain.DistanceAchives[ia];
                     break;
                 }

@@ -16,6 +16,7 @@ namespace UI.EnemyInfo
         public Text HealthText;
 
         private EnemyMain.EnemyInfoClass Current = null;
+        private bool ArenaNames = false;
 
         void Awake()
         {
@@ -25,6 +26,16 @@ namespace UI.EnemyInfo
 
         void Update()
         {
+            bool OnStage = false;
+            foreach (List<EnemyMain.EnemyInfoClass> Item in EnemyMain.EnemyActiveObjectsPool.Values)
+            {
+                OnStage |= Item.Contains(Current);
+            }
+            // One that fled, fell to a spell or was cleared away left the pool without a Load.
+            if (Current != null && !OnStage)
+            {
+                Load(ArenaNames);
+            }
             if (Current != null)
             {
                 HealthText.text = HelpersScript.NumToText.NumberToTextConversion(Mathf.Max(0, Current.Parameters.CharParametes.Health) / 100);
@@ -38,6 +49,7 @@ namespace UI.EnemyInfo
         public void Load(bool Arena = false)
         {
             Current = null;
+            ArenaNames = Arena;
             foreach (KeyValuePair<string, List<EnemyMain.EnemyInfoClass>> Item in EnemyMain.EnemyActiveObjectsPool)
             {
                 if (Item.Value.Count > 0)
