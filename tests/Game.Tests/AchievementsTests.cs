@@ -83,6 +83,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnEndedUnmetTimedWalkOrArenaRowShowsItsProgressNotTheClaimBar()
+        {
+            Fresh(2);
+            Goals.RemoveAll(a => a.Tmp);
+            var walk = new AchievementsPrefs.AchivementClass { Tmp = true, Type = T.DistanceAll, Value = 300, TmpG = 1000, End = At(-1), Received = false };
+            var arena = new AchievementsPrefs.AchivementClass { Tmp = true, Type = T.ArenaWins, Value = 1, TmpG = 3, End = At(-1), Received = false };
+            Goals.AddRange(new[] { walk, arena });
+
+            AchievementsMain.UI.OpenAchievements();
+            var rows = AchievementsMain.UI.ItemElementsPool.Where(r => r.Achivement.Tmp).OrderBy(r => r.Achivement.Type).ToList();
+            Assert.Equal("Get reward", rows[0].FillBarText.text);
+            Assert.True(Engine.RunUntil(() => walk.Received && arena.Received, 60));
+            Assert.Equal(("3/10", "1/3"), (rows[0].FillBarText.text, rows[1].FillBarText.text));
+        }
+
+        [Fact]
         public void DistanceStepsThroughDistanceAchivesReachesCitiesAndIsSaved()
         {
             Fresh();

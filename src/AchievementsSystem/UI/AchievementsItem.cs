@@ -31,6 +31,12 @@ public class AchievementsItem : MonoBehaviour {
         if(Achivement.Type == AchievementsPrefs.AcivementType.Distance) {
             AchievementsMain.UI.LoadDistanceAchive(this, Achivement);
         }
+        if(Achivement.Type == AchievementsPrefs.AcivementType.DistanceAll) {
+            AchievementsMain.UI.LoadDistanceAllAchive(this, Achivement);
+        }
+        if(Achivement.Type == AchievementsPrefs.AcivementType.ArenaWins) {
+            AchievementsMain.UI.LoadArenaWinsAchive(this, Achivement);
+        }
         if(Achivement.Type == AchievementsPrefs.AcivementType.Kills) {
             AchievementsMain.UI.LoadKillsAchive(this, Achivement);
         }
