@@ -30,6 +30,8 @@ public class CreateCharacterScript : MonoBehaviour
 
     public void MaleFemaleSelect(int state)
     {
+        CharacterGenderState OldGender = CharacterGender;
+
         if(state == 0)
         {
             CharacterGender = CharacterGenderState.Male;
@@ -38,6 +40,12 @@ public class CreateCharacterScript : MonoBehaviour
         if(state == 1)
         {
             CharacterGender = CharacterGenderState.Female;
+        }
+
+        // Looks of the other gender can't be shown on the new body.
+        if(CharacterGender != OldGender)
+        {
+            LastRecipe.Clear();
         }
     }
 

@@ -47,11 +47,12 @@ namespace Game.Tests
             Assert.Contains("MessageText:", Run("screen"));
             Run("tap Close");
             Run("type Name Hero");
-            Run("tap Female");
             Run("tap Next");
+            Run("tap Female");
+            Run("tap Back");
             Run("tap Create");
             Assert.True(Until(() => Scene == 2));
-            Assert.Contains(server.Store.Accounts, a => a.Character_Name == "Hero" && a.Character_Gender == "Female");
+            Assert.Contains(server.Store.Accounts, a => a.Character_Name == "Hero" && a.Character_Gender == "Female" && a.Character_Recipe.Contains("\"Gender\":1"));
 
             // The road: the tutorial's step, then walking out of the first city and an enemy.
             Engine.LoadScene(3);
