@@ -34,8 +34,9 @@ public class SceneOverlaper : MonoBehaviour
 
     private void Awake()
     {
-        // The static state is reset whenever an instance awakes, so it starts stopped.
+        // The static state is reset whenever an instance awakes, so it starts stopped and uncovered.
         State = OverlapState.Stop;
+        FullOverlap = false;
     }
 
     private void Start()

@@ -142,6 +142,7 @@ namespace Game.Tests
             Assert.Equal(800, P.DistanceFromStart);
             Assert.Equal(1, BonusesTipUpdater.FailCounter);
             Assert.True(Engine.RunUntil(() => Scene == 2));
+            Assert.False(SceneOverlaper.FullOverlap); // the next death waits for the new scene's cover
         }
 
         [Fact]
