@@ -38,7 +38,7 @@ public class BonusesTipUpdater : MonoBehaviour
         else
         {
             // On first run the last show is set to three hours ago.
-            Info.LastShow = System.DateTime.UtcNow.AddHours(-3).ToString(AppSettings.SettingsGlobal.Instance.DefaultDateTimeStringFormat);
+            Info.LastShow = System.DateTime.UtcNow.AddHours(-3).ToString(AppSettings.SettingsGlobal.Instance.DefaultDateTimeStringFormat, CultureInfo.InvariantCulture);
         }
 
         // Below two failures the tip is destroyed at once. At two or more but within three hours
@@ -55,7 +55,7 @@ public class BonusesTipUpdater : MonoBehaviour
                 Show = true;
                 FailCounter = 0;
 
-                Info.LastShow = DTnow.ToString(AppSettings.SettingsGlobal.Instance.DefaultDateTimeStringFormat);
+                Info.LastShow = DTnow.ToString(AppSettings.SettingsGlobal.Instance.DefaultDateTimeStringFormat, CultureInfo.InvariantCulture);
                 AppSettings.PlayerPrefsLoader.SetString("BonusesTip", JsonUtility.ToJson(Info));
             }
         }

@@ -136,7 +136,7 @@ namespace ADS
 
                     if (ADSData.uAdsStartDay == "0")
                     {
-                        ADSData.uAdsStartDay = DateTime.UtcNow.ToString(AppSettings.SettingsGlobal.Instance.DefaultDateTimeStringFormat);
+                        ADSData.uAdsStartDay = DateTime.UtcNow.ToString(AppSettings.SettingsGlobal.Instance.DefaultDateTimeStringFormat, CultureInfo.InvariantCulture);
                         ADSData.uAdsView = 0;
                         SaveADSData();
                     }
@@ -149,7 +149,7 @@ namespace ADS
                         // the saved day, in either direction, so a clock set back also resets it.
                         if (timeLine.TotalHours > 24 || timeLine.TotalHours < -24)
                         {
-                            ADSData.uAdsStartDay = DateTime.UtcNow.ToString(AppSettings.SettingsGlobal.Instance.DefaultDateTimeStringFormat);
+                            ADSData.uAdsStartDay = DateTime.UtcNow.ToString(AppSettings.SettingsGlobal.Instance.DefaultDateTimeStringFormat, CultureInfo.InvariantCulture);
                             ADSData.uAdsView = 0;
                             SaveADSData();
                         }
@@ -291,18 +291,19 @@ namespace ADS
                 dateVal = DateTime.ParseExact(ADSData.StartCycle, AppSettings.SettingsGlobal.Instance.DefaultDateTimeStringFormat, CultureInfo.InvariantCulture);
                 TimeSpan timeToBonusOffset = timeNow.Subtract(dateVal);
 
-                // After more than 60 minutes the whole record is replaced. That also clears the
-                // daily counters and the arena ticket cycle, not just the hourly quota.
+                // After more than 60 minutes a new hourly cycle starts: the quota is refilled and
+                // the coin and speed bonuses cleared; the daily counters stay.
                 if (timeToBonusOffset.TotalMinutes > 60)
                 {
-                    ADSData = new ADS.Classes.ADSPrefsClass();
-                    ADSData.StartCycle = DateTime.UtcNow.ToString(AppSettings.SettingsGlobal.Instance.DefaultDateTimeStringFormat);
+                    ADSData.MoneyRewards = 0;
+                    ADSData.SpeedRewards = 0;
+                    ADSData.StartCycle = DateTime.UtcNow.ToString(AppSettings.SettingsGlobal.Instance.DefaultDateTimeStringFormat, CultureInfo.InvariantCulture);
                     ADSData.ShowsQuota = AppSettings.SettingsGlobal.Instance.AdsRewardedLimit;
                 }
             }
             else
             {
-                ADSData.StartCycle = DateTime.UtcNow.ToString(AppSettings.SettingsGlobal.Instance.DefaultDateTimeStringFormat);
+                ADSData.StartCycle = DateTime.UtcNow.ToString(AppSettings.SettingsGlobal.Instance.DefaultDateTimeStringFormat, CultureInfo.InvariantCulture);
             }
 
             if(quota)
@@ -344,7 +345,7 @@ namespace ADS
             {
                 if (ADSData.dBonusDayCycle == "0")
                 {
-                    ADSData.dBonusDayCycle = DateTime.UtcNow.ToString(AppSettings.SettingsGlobal.Instance.DefaultDateTimeStringFormat);
+                    ADSData.dBonusDayCycle = DateTime.UtcNow.ToString(AppSettings.SettingsGlobal.Instance.DefaultDateTimeStringFormat, CultureInfo.InvariantCulture);
                     ADSData.dBonusPerDay = 0;
                     SaveADSData();
                 }
@@ -354,7 +355,7 @@ namespace ADS
                     TimeSpan timeLine = DateTime.UtcNow.Subtract(dBonusDay);
                     if (timeLine.TotalHours > 24 || timeLine.TotalHours < -24)
                     {
-                        ADSData.dBonusDayCycle = DateTime.UtcNow.ToString(AppSettings.SettingsGlobal.Instance.DefaultDateTimeStringFormat);
+                        ADSData.dBonusDayCycle = DateTime.UtcNow.ToString(AppSettings.SettingsGlobal.Instance.DefaultDateTimeStringFormat, CultureInfo.InvariantCulture);
                         ADSData.dBonusPerDay = 0;
                         SaveADSData();
                     }
@@ -362,7 +363,7 @@ namespace ADS
 
                 if (ADSData.dBonusHourCycle == "0")
                 {
-                    ADSData.dBonusHourCycle = DateTime.UtcNow.ToString(AppSettings.SettingsGlobal.Instance.DefaultDateTimeStringFormat);
+                    ADSData.dBonusHourCycle = DateTime.UtcNow.ToString(AppSettings.SettingsGlobal.Instance.DefaultDateTimeStringFormat, CultureInfo.InvariantCulture);
                     ADSData.dBonusPerHour = 0;
                     SaveADSData();
                 }
@@ -372,7 +373,7 @@ namespace ADS
                     TimeSpan timeLine = DateTime.UtcNow.Subtract(dBonusHour);
                     if (timeLine.TotalMinutes > 60 || timeLine.TotalMinutes < -60)
                     {
-                        ADSData.dBonusHourCycle = DateTime.UtcNow.ToString(AppSettings.SettingsGlobal.Instance.DefaultDateTimeStringFormat);
+                        ADSData.dBonusHourCycle = DateTime.UtcNow.ToString(AppSettings.SettingsGlobal.Instance.DefaultDateTimeStringFormat, CultureInfo.InvariantCulture);
                         ADSData.dBonusPerHour = 0;
                         SaveADSData();
                     }

@@ -142,7 +142,7 @@ namespace Characters
 
             string CharParams = JsonUtility.ToJson(PlayerCharParams.CharParametes);
              
-            AppSettings.PlayerPrefsLoader.SetString("DataLastSave", DateTime.UtcNow.ToString(AppSettings.SettingsGlobal.Instance.DefaultDateTimeStringFormat));
+            AppSettings.PlayerPrefsLoader.SetString("DataLastSave", DateTime.UtcNow.ToString(AppSettings.SettingsGlobal.Instance.DefaultDateTimeStringFormat, CultureInfo.InvariantCulture));
             AppSettings.PlayerPrefsLoader.SetString("Character_Parameters", CharParams);
             
             DateTime CurrentTime = DateTime.UtcNow;
@@ -178,7 +178,7 @@ namespace Characters
                 Request.Instance.Json("adddata", JsonUtility.ToJson(S));
                 // The send time is stored as soon as the request is issued, not when the server
                 // confirms it.
-                AppSettings.PlayerPrefsLoader.SetString("DataLastSend", DateTime.UtcNow.ToString(AppSettings.SettingsGlobal.Instance.DefaultDateTimeStringFormat));
+                AppSettings.PlayerPrefsLoader.SetString("DataLastSend", DateTime.UtcNow.ToString(AppSettings.SettingsGlobal.Instance.DefaultDateTimeStringFormat, CultureInfo.InvariantCulture));
             }
         }
 

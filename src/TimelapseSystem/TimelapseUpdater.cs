@@ -52,7 +52,7 @@ namespace TimelapseSystem
                 }
 
                 TimelapseMain.LastEventOccured = DateTime.UtcNow;
-                AppSettings.PlayerPrefsLoader.SetString("LastEventOccured", TimelapseMain.LastEventOccured.ToString(AppSettings.SettingsGlobal.Instance.DefaultDateTimeStringFormat));
+                AppSettings.PlayerPrefsLoader.SetString("LastEventOccured", TimelapseMain.LastEventOccured.ToString(AppSettings.SettingsGlobal.Instance.DefaultDateTimeStringFormat, CultureInfo.InvariantCulture));
             }
             else if (TSSpan.TotalSeconds > AppSettings.SettingsGlobal.Instance.DefaultEventOccuredDelay)
             {
@@ -61,7 +61,7 @@ namespace TimelapseSystem
                 // mark is 10 s, not 10.4 s.
                 TimelapseMain.LastEventOccured = TimelapseMain.LastEventOccured.AddSeconds(AppSettings.SettingsGlobal.Instance.DefaultEventOccuredDelay);
                 Bahaviors.EventBehaviorMain.EventOccured(IsArena);
-                AppSettings.PlayerPrefsLoader.SetString("LastEventOccured", TimelapseMain.LastEventOccured.ToString(AppSettings.SettingsGlobal.Instance.DefaultDateTimeStringFormat));
+                AppSettings.PlayerPrefsLoader.SetString("LastEventOccured", TimelapseMain.LastEventOccured.ToString(AppSettings.SettingsGlobal.Instance.DefaultDateTimeStringFormat, CultureInfo.InvariantCulture));
             }
             else
             {

@@ -120,6 +120,7 @@ namespace Game.Tests
             Assert.Equal(2, ADSMain.ADSData.MoneyRewards);
 
             ADSMain.ADSData.StartCycle = Ago(61);
+            ADSMain.ADSData.uAdsView = 7;
             ADSMain.SaveADSData();
             menu = OpenMenu();
             Assert.Equal("5/5", menu.ShowsCounter.text);
@@ -128,6 +129,7 @@ namespace Game.Tests
             Assert.Equal(1, ADSMain.ADSData.MoneyRewards);
             Assert.Equal(4, ADSMain.ADSData.ShowsQuota);
             Assert.InRange(MinutesSince(ADSMain.ADSData.StartCycle), 0, 0.1);
+            Assert.Equal(7, ADSMain.ADSData.uAdsView); // the daily counter outlives the hour
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using AppSettings;
 using Audio;
@@ -128,6 +129,7 @@ namespace Game.Tests
         public void HeroIsLoadedFromPrefsAndSentAtMostOnceAMinuteUnlessPushed()
         {
             TestSetup.Reset();
+            CultureInfo.CurrentCulture = new CultureInfo("fi-FI"); // a device whose times read 22.05.10
             var acc = SavedHero("{\"Coins\":900,\"InventroryItemsList\":[{\"ID\":2,\"ItemCount\":3}]}");
             var storage = new GameObject("CharactersStorage").AddComponent<CharactersStorage>();
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -16,6 +17,7 @@ namespace Game.Tests
         public static void Reset(bool keepPrefs = false)
         {
             Engine.Reset();
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             Engine.KeyDown = null;
             if (!keepPrefs)
             {

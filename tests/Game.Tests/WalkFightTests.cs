@@ -193,11 +193,22 @@ namespace Game.Tests
         [Fact]
         public void RewardForTimeAwayPaysKillsNearTheNearestCity()
         {
-            Enter(3, 100, () => PlayerPrefsLoader.SetString("LastEventOccured", DateTime.UtcNow.AddHours(-3).ToString(S.DefaultDateTimeStringFormat)));
+            Enter(3, 100, () =>
+            {
+                PlayerPrefsLoader.SetString("LastEventOccured", DateTime.UtcNow.AddHours(-3).ToString(S.DefaultDateTimeStringFormat));
+                System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("fi-FI"); // times read 22.05.10
+            });
             Assert.True(P.Coins > 1500);
             var reward = UI.BackgroundReward.BackgroundRewardUpdater.Instance;
             Assert.Equal("+" + (P.Coins - 1500) / 100, reward.CoinsText.text);
             Assert.Contains(Engine.Objects, g => g.activeInHierarchy && g.GetComponent<UnityEngine.UI.Text>()?.text.StartsWith(TranslationEngine.Instance.Trans["Enemy_Slime"]) == true);
+
+            DateTime clock = TimelapseMain.LastEventOccured;
+            TestSetup.Reset(keepPrefs: true); // the next start reads the event clock back, to the second
+            S.DefaultEventOccuredDelay = 1000;
+            Engine.LoadScene(3);
+            Engine.Frame();
+            Assert.Equal(clock.AddTicks(-(clock.Ticks % TimeSpan.TicksPerSecond)), TimelapseMain.LastEventOccured);
         }
 
         [Fact]
