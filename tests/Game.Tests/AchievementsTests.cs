@@ -58,6 +58,13 @@ namespace Game.Tests
             Assert.Equal(coins + 1000, p.Coins);
             Assert.Equal("12/100", kills.FillBarText.text);
             Assert.NotEqual(Color.red, kills.FillBar.color);
+
+            Goal(T.Distance).Value = 100000; // the last step
+            Engine.Frame();
+            AchievementsMain.UI.OpenAchievements();
+            var pool = AchievementsMain.UI.ItemElementsPool;
+            Assert.Equal(pool.Count, pool.Distinct().Count());
+            Assert.Equal("1000/1000", pool.Single(r => r.Achivement == Goal(T.Distance)).FillBarText.text);
         }
 
         [Fact]

@@ -80,7 +80,7 @@ namespace ADS.UI
                             if (NoReceived > 0)
                             {
                                 // Fanfare plays only when the pending count rises above the last
-                                // one seen; the old count is kept only while it stays above zero.
+                                // one seen; the old count goes back to zero once all are claimed.
                                 if (NoReceived > NoReceivedRewardOld)
                                     Audio.AudioMain.PlaySound("Fanfare");
                                 NoReceivedRewardOld = NoReceived;
@@ -89,6 +89,7 @@ namespace ADS.UI
                             }
                             else
                             {
+                                NoReceivedRewardOld = 0;
                                 AchivObject.SetActive(false);
                             }
                         }

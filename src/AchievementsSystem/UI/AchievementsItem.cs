@@ -87,7 +87,7 @@ public class AchievementsItem : MonoBehaviour {
 				}
 				else {
 					// Fields are not zero-padded: 1 h 5 min shows as "1:5".
-					TimerText.text = span.Hours+":"+span.Minutes;
+					TimerText.text = (int)span.TotalHours+":"+span.Minutes;
 				}
             }
 		} 

@@ -139,6 +139,7 @@ public class AchievementsUpdater : MonoBehaviour {
                 DisableItemElementsPool.Add(ItemElementsPool[i]);
             }
         }
+        ItemElementsPool.Clear();
         
         // ArenaLeague and TowerHeight goals get no row on this screen.
         for(int i = 0;i<AchievementsMain.CurrentPrefs.Acivements.Count;i++) {
@@ -286,7 +287,7 @@ public class AchievementsUpdater : MonoBehaviour {
                     break;
                 }
                 else if(Achivement.Value == AchievementsMain.DistanceAchives[ia] && Achivement.Value > OldAM) {
-                    NewAM = (int)AchievementsMain.DistanceAchives[ia + 1];
+                    NewAM = (int)AchievementsMain.DistanceAchives[Mathf.Min(ia + 1, AchievementsMain.DistanceAchives.Count - 1)];
                     break;
                 }
                 
