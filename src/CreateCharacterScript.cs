@@ -56,8 +56,8 @@ public class CreateCharacterScript : MonoBehaviour
     }
 
     /// <summary>
-    /// State 1 always makes a new random look and pushes it. Any other state pops the last stored
-    /// recipe and shows it, or randomizes when the stack is empty.
+    /// State 1 always makes a new random look and pushes it. Any other state drops the look on
+    /// screen and shows the one stored before it, or randomizes when there is none.
     /// </summary>
     public void CharacterSpriteSelect(int state)
     {
@@ -68,13 +68,12 @@ public class CreateCharacterScript : MonoBehaviour
 
             LastRecipe.Add(GeneratorMain.GenerateRecipe());
 
-        } else if (LastRecipe.Count > 0) {
+        } else if (LastRecipe.Count > 1) {
             
-            // Restores the top entry before removing it. Since "Next" pushed the current look, the
-            // first step back shows the look already on screen.
+            // The top entry is the look on screen: it is dropped, and the one below it is shown.
+            LastRecipe.RemoveAt(LastRecipe.Count - 1);
             GeneratorMain.LastBody.Recipe = JsonUtility.FromJson<RecipeClass>(LastRecipe[LastRecipe.Count - 1]);
             GeneratorMain.LoadRecipe();
-            LastRecipe.RemoveAt(LastRecipe.Count - 1);
             
         } else {
             GeneratorMain.RandomGenerate();

@@ -111,6 +111,7 @@ namespace Server
                 if (www.isNetworkError || www.isHttpError)
                 {
                     Debug.Log(www.error);
+                    www.Dispose();
                     if (del != null)
                         del("error");
                     Sender = null;
@@ -119,9 +120,9 @@ namespace Server
                 else
                 {
                     byte[] bytes = Encoding.UTF8.GetBytes(www.downloadHandler.text);
-                    // The first three bytes of every reply are dropped, so a reply shorter than
-                    // three bytes throws here.
-                    string downloadHandlerText = Encoding.UTF8.GetString(bytes, 3, bytes.Length - 3);
+                    www.Dispose();
+                    // The first three bytes of every reply are dropped; a shorter reply leaves "".
+                    string downloadHandlerText = Encoding.UTF8.GetString(bytes, Math.Min(3, bytes.Length), Math.Max(0, bytes.Length - 3));
                     if (del != null)
                         del(downloadHandlerText);
                     Sender = null;

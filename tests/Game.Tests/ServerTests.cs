@@ -168,6 +168,11 @@ namespace Game.Tests
             var cc = Find<CreateCharacterScript>();
             cc.CharacterName.text = "Maker";
             cc.MaleFemaleSelect(1);
+            cc.CharacterSpriteSelect(1);
+            string first = GeneratorMain.GenerateRecipe();
+            cc.CharacterSpriteSelect(1);
+            cc.CharacterSpriteSelect(0);
+            Assert.Equal(first, GeneratorMain.GenerateRecipe()); // one step back shows the look before
             cc.CreateCharacter();
             Assert.True(Until(() => Scene == 2));
             Account a = Srv.Store.Accounts.Single(x => x.GPlayID == PlayGamesPlatform.SignedInId);
@@ -212,6 +217,22 @@ namespace Game.Tests
             Assert.True(Until(() => got.Count == 3));
             Assert.All(got.Select((s, i) => (s, i)), x => Assert.StartsWith(x.i + 1 + "{", x.s));
             Assert.Equal(new[] { "q1", "q2", "q3" }, Srv.Store.Help.Where(h => h.Hash == "queue").Select(h => h.Message));
+
+            // A server answering 200 with an empty body, then the queue goes on.
+            var tcp = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            tcp.Start();
+            string empty = "http://127.0.0.1:" + ((System.Net.IPEndPoint)tcp.LocalEndpoint).Port + "/";
+            tcp.Stop();
+            var http = new System.Net.HttpListener();
+            http.Prefixes.Add(empty);
+            http.Start();
+            http.BeginGetContext(r => http.EndGetContext(r).Response.Close(), null);
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", empty);
+            global::Server.Request.Instance.Json("sendhelp", "{}", s => got.Add("empty" + s));
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", Srv.Url);
+            Drain();
+            Assert.Equal("empty", got[3]);
+            http.Close();
         }
 
         [Fact]
