@@ -149,7 +149,8 @@ namespace Game.Tests
         public void RareEnemyFleesAfterHealthOver5000TicksAndTheNextEnemyPunchesItself()
         {
             Enter(3);
-            var beetle = Meet(4, 4);
+            AchievementsMain.AddAchiveValue(AchievementsPrefs.AcivementType.MonsterKill, 4, 11); // its chance falls to 1
+            var beetle = Meet(4);
             Assert.True(RareLabel.Instance.Anim.GetBool("Show"));
             Tick();
             Assert.Equal(1, EventBehaviorMain.CurrentCharacterState);

@@ -547,10 +547,9 @@ namespace TimelapseSystem.Bahaviors
                 mx += ChanceToMeet;
             }
             int ID = 0;
-            // The int Random.Range excludes its top value, so the roll runs from 1 to mx - 1. This
-            // keeps out the first weight of the first enemy and the last weight of the last one.
-            // If mx is 1 or less, the roll matches no range and ID stays 0.
-            int Right = Random.Range(1, mx);
+            // The int Random.Range excludes its top value, so the roll runs from 0 to mx - 1, over
+            // every weight. If mx is 0, the roll matches no range and ID stays 0.
+            int Right = Random.Range(0, mx);
             for (int i = 0; i < SettingsGlobal.Instance.CitiesDictionary[CityID].EnemiesInArea.Count; i++)
             {
                 if (Right >= EnemyGraduation[i].x)
