@@ -58,6 +58,7 @@ namespace SystemMessage
             if (del && delega != null)
             {
                 delega.Invoke();
+                delega = null;
             }
             Show = false;
         }

@@ -189,6 +189,7 @@ namespace Game.Tests
             Commands.Run("tap No");
             SystemMessageUpdater.Instance.ShowMessage("L", "Go?", () => runs++);
             Commands.Run("tap Yes");
+            Commands.Run("tap Yes"); // again while the dialog shrinks
             Assert.Equal(1, runs);
             Assert.Equal("Sounds/UI/Ding", AudioMain.Instance.UISource.PlayedClips.Last().name);
         }

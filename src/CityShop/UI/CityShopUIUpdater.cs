@@ -59,8 +59,7 @@ namespace CityShop.UI
                 ActiveFrame = true;
             }
 
-            // If no city matches the player's distance, CityID ends as the last city's ID, not 0,
-            // so that city's shop is shown.
+            // If no city matches the player's distance, CityID stays 0 and no shop is shown.
             int CityID = 0;
 
             // Hides and recycles every current row before the list is rebuilt; null entries are
@@ -77,10 +76,9 @@ namespace CityShop.UI
             ItemElementsPool.Clear();
             for (int i = 0; i < SettingsGlobal.Instance.CitiesList.Count; i++)
             {
-                CityID = SettingsGlobal.Instance.CitiesList[i].ID;
-
                 if (CharactersStorage.Instance.PlayerCharParams.CharParametes.DistanceFromStart == SettingsGlobal.Instance.CitiesList[i].DistanceFromStart)
                 {
+                    CityID = SettingsGlobal.Instance.CitiesList[i].ID;
                     break;
                 }
             }

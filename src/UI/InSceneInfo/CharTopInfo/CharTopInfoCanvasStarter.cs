@@ -21,6 +21,11 @@ namespace UI.InSceneInfo.CharTopInfo
             CharTopInfoMain.ObjectsList.Add(transform.root.gameObject, this);
         }
 
+        private void OnDestroy()
+        {
+            CharTopInfoMain.ObjectsList.Remove(transform.root.gameObject);
+        }
+
 
         /// <summary>
         /// icon and text are parallel lists, and text needs at least icon.Count entries. A null
