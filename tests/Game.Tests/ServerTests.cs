@@ -219,10 +219,7 @@ namespace Game.Tests
             Assert.Equal(new[] { "q1", "q2", "q3" }, Srv.Store.Help.Where(h => h.Hash == "queue").Select(h => h.Message));
 
             // A server answering 200 with an empty body, then the queue goes on.
-            var tcp = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            tcp.Start();
-            string empty = "http://127.0.0.1:" + ((System.Net.IPEndPoint)tcp.LocalEndpoint).Port + "/";
-            tcp.Stop();
+            string empty = DeadUrl();
             var http = new System.Net.HttpListener();
             http.Prefixes.Add(empty);
             http.Start();
